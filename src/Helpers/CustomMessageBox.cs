@@ -185,7 +185,7 @@ namespace Rentano.Utils.Helpers {
 		/// </summary>
 		private void OnPanelPaint(object sender, PaintEventArgs e) {
 			if (_icon != null) {
-				Graphics graphics = iconPanel.CreateGraphics();
+				System.Drawing.Graphics graphics = iconPanel.CreateGraphics();
 
 				graphics.DrawIcon(_icon, 0, 0);
 

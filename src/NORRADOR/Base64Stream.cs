@@ -8,7 +8,7 @@ namespace NORRADOR
 	/// Wraps a stream and encodes written bytes to base64 text, or decodes base64 text read from
 	/// it; one instance works in only one direction.
 	/// </summary>
-	public sealed class Base64Stream : Stream
+	public sealed class Base64Stream : Stream, IDisposable
 	{
 		private const int LINE_LENGTH = 76;
 
