@@ -5,8 +5,11 @@ using Xunit;
 
 namespace Rentano.Utils.Tests
 {
+    /// <summary>
+    /// Dialogs run one at a time; the proxy settings and its dialog share the folders of ProxyFolders.
+    /// </summary>
     [CollectionDefinition("Dialogs", DisableParallelization = true)]
-    public class DialogsCollection
+    public class DialogsCollection : ICollectionFixture<ProxyFolders>
     {
     }
 
