@@ -147,21 +147,19 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
 {
 	IniLines ini = read_lines(path);
 	const char *result = def ? def : "";
-	char copy[4096], *k, *v = NULL;
-	int header = find_section(&ini, section), line, n;
+	char copy[4096], *k, *v;
+	int header = find_section(&ini, section), line, n = 0;
 	if (header >= 0 && (line = find_key(&ini, header, key)) >= 0) {
 		snprintf(copy, sizeof copy, "%s", ini.lines[line]);
 		split_entry(copy, &k, &v);
 		result = v;
 	}
-	if (size <= 0) {
-		free_lines(&ini);
-		return 0;
+	if (size > 0) {
+		n = (int)strlen(result);
+		if (n > size - 1) n = size - 1;
+		memcpy(buffer, result, n);
+		buffer[n] = 0;
 	}
-	n = (int)strlen(result);
-	if (n > size - 1) n = size - 1;
-	memcpy(buffer, result, n);
-	buffer[n] = 0;
 	free_lines(&ini);
 	return n;
 }
@@ -172,20 +170,21 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
 	char file[4096], entry[4096];
 	int header = find_section(&ini, section), line, end, i;
 	FILE *f;
-	snprintf(entry, sizeof entry, "%s=%s", key, value ? value : "");
+	if (!value) value = "";
 	if (header < 0) {
+		snprintf(entry, sizeof entry, "[%s]", section);
 		ini.lines = realloc(ini.lines, (ini.count + 1) * sizeof *ini.lines);
-		snprintf(file, sizeof file, "[%s]", section);
-		ini.lines[ini.count] = strdup(file);
+		ini.lines[ini.count] = strdup(entry);
 		header = ini.count++;
 	}
 	line = find_key(&ini, header, key);
 	if (line >= 0) {
 		/* The key keeps its spelling in the file; only the value is replaced. */
-		snprintf(entry, sizeof entry, "%.*s=%s", (int)(strchr(ini.lines[line], '=') - ini.lines[line]), ini.lines[line], value ? value : "");
+		snprintf(entry, sizeof entry, "%.*s=%s", (int)(strchr(ini.lines[line], '=') - ini.lines[line]), ini.lines[line], value);
 		free(ini.lines[line]);
 		ini.lines[line] = strdup(entry);
 	} else {
+		snprintf(entry, sizeof entry, "%s=%s", key, value);
 		end = section_end(&ini, header);
 		ini.lines = realloc(ini.lines, (ini.count + 1) * sizeof *ini.lines);
 		memmove(ini.lines + end + 1, ini.lines + end, (ini.count - end) * sizeof *ini.lines);

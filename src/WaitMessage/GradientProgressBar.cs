@@ -22,6 +22,7 @@ namespace Rentano.Utils.WaitMessage
             SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.OptimizedDoubleBuffer |
                      ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
             _timer.Tick += OnTimerTick;
+            _timer.Enabled = Enabled;
         }
 
         public Color GradientColor1
