@@ -1,7 +1,6 @@
 // Stand-in for the outside LZMA SDK helper that src/Helpers/ResourceHelper.cs calls; no registry
 // here serves it. Only the called member is written: it reads the LZMA-alone header and hands the
 // decoding on to SharpCompress.
-using System;
 using System.IO;
 using SharpCompress.Compressors.LZMA;
 

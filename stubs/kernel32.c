@@ -103,14 +103,15 @@ static int section_end(IniLines *ini, int header)
 	return i;
 }
 
-/* The line index of the key within the section that starts at header, or -1. */
-static int find_key(IniLines *ini, int header, const char *key)
+/* The line index of the key within the section that starts at header, or -1; value points at
+   the trimmed value, split off in copy (4096 bytes). */
+static int find_key(IniLines *ini, int header, const char *key, char *copy, char **value)
 {
-	char copy[4096], *k, *v;
+	char *k;
 	int i, end = section_end(ini, header);
 	for (i = header + 1; i < end; i++) {
-		snprintf(copy, sizeof copy, "%s", ini->lines[i]);
-		if (split_entry(copy, &k, &v) && strcasecmp(k, key) == 0)
+		snprintf(copy, 4096, "%s", ini->lines[i]);
+		if (split_entry(copy, &k, value) && strcasecmp(k, key) == 0)
 			return i;
 	}
 	return -1;
@@ -147,13 +148,10 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
 {
 	IniLines ini = read_lines(path);
 	const char *result = def ? def : "";
-	char copy[4096], *k, *v;
-	int header = find_section(&ini, section), line, n = 0;
-	if (header >= 0 && (line = find_key(&ini, header, key)) >= 0) {
-		snprintf(copy, sizeof copy, "%s", ini.lines[line]);
-		split_entry(copy, &k, &v);
+	char copy[4096], *v;
+	int header = find_section(&ini, section), n = 0;
+	if (header >= 0 && find_key(&ini, header, key, copy, &v) >= 0)
 		result = v;
-	}
 	if (size > 0) {
 		n = (int)strlen(result);
 		if (n > size - 1) n = size - 1;
@@ -167,7 +165,7 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
 long WritePrivateProfileString(const char *section, const char *key, const char *value, const char *path)
 {
 	IniLines ini = read_lines(path);
-	char file[4096], entry[4096];
+	char file[4096], entry[4096], copy[4096], *v;
 	int header = find_section(&ini, section), line, end, i;
 	FILE *f;
 	if (!value) value = "";
@@ -177,7 +175,7 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
 		ini.lines[ini.count] = strdup(entry);
 		header = ini.count++;
 	}
-	line = find_key(&ini, header, key);
+	line = find_key(&ini, header, key, copy, &v);
 	if (line >= 0) {
 		/* The key keeps its spelling in the file; only the value is replaced. */
 		snprintf(entry, sizeof entry, "%.*s=%s", (int)(strchr(ini.lines[line], '=') - ini.lines[line]), ini.lines[line], value);

@@ -41,8 +41,12 @@ namespace Rentano.Utils.Tests
             }
         }
 
+    }
+
+    public class ConvMatrixTests
+    {
         [Fact]
-        public void ConvMatrixSetAllSetsTheNineCells()
+        public void SetAllSetsTheNineCells()
         {
             var matrix = new ConvMatrix();
             matrix.SetAll(7);
