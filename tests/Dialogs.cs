@@ -16,25 +16,32 @@ namespace Rentano.Utils.Tests
     public static class Dialogs
     {
         /// <summary>
-        /// Shows the form as a dialog, runs whileShown once it is on screen, closes it if it is still
-        /// open, and rethrows what whileShown threw.
+        /// Shows the form as a dialog and, once it is on screen, runs the steps one at a time, each
+        /// from the dialog's message loop; closes it after the last if it is still open, and rethrows
+        /// what a step threw.
         /// </summary>
-        public static DialogResult Show(Form form, Action whileShown)
+        public static DialogResult Show(Form form, params Action[] steps)
         {
             Exception failure = null;
-            form.Shown += (sender, e) => form.BeginInvoke(new Action(() =>
+            int next = 0;
+            Action run = null;
+            run = () =>
             {
                 try
                 {
-                    whileShown();
+                    steps[next++]();
                 }
                 catch (Exception exception)
                 {
                     failure = exception;
+                    next = steps.Length;
                 }
-                if (form.Visible)
+                if (next < steps.Length)
+                    form.BeginInvoke(run);
+                else if (form.Visible)
                     form.Close();
-            }));
+            };
+            form.Shown += (sender, e) => form.BeginInvoke(run);
             DialogResult result = form.ShowDialog();
             if (failure != null)
                 ExceptionDispatchInfo.Capture(failure).Throw();

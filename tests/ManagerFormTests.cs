@@ -108,24 +108,24 @@ namespace Rentano.Utils.Tests
         {
             using (var form = new ManagerForm())
             {
-                Assert.Equal(DialogResult.Cancel, Dialogs.Show(form, () =>
+                Assert.Equal(DialogResult.OK, Dialogs.Show(form, () =>
                 {
                     Tick(form, "checkBoxDefault", false);
                     Type(form, "textBoxHost", "a.local");
                     Type(form, "textBoxPort", "osiemdziesiąt");
                     Assert.Equal(ManagerForm.ErrorDialogTitle, SaveWithError(form));
-                    Assert.True(form.Visible);
 
                     Type(form, "textBoxHost", "");
                     Type(form, "textBoxPort", "80");
                     Assert.Equal(ManagerForm.ErrorDialogTitle, SaveWithError(form));
-                    Assert.True(form.Visible);
-
-                    Click(form, "buttonCancel");
+                }, () =>
+                {
+                    Type(form, "textBoxHost", "b.local");
+                    Click(form, "buttonSave");
                 }));
             }
 
-            Assert.Null(ProxySettings.GetProxyUri());
+            Assert.Equal(new Uri("http://b.local:80"), ProxySettings.GetProxyUri());
         }
 
         [Fact]

@@ -137,8 +137,7 @@ namespace Rentano.Utils.ProxyManager
 				MessageBox.Show(
 					"Wystąpił błąd zapisu konfiguracji." + Environment.NewLine + message, ErrorDialogTitle,
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
-				// buttonSave has DialogResult set to OK, which would close the form. Resetting it
-				// to None keeps the dialog open after an error.
+				// The dialog stays open after an error, so the user can correct the fields.
 				DialogResult = DialogResult.None;
 				return;
 			}
@@ -266,7 +265,6 @@ namespace Rentano.Utils.ProxyManager
 			// 
 			// buttonSave
 			// 
-			this.buttonSave.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.buttonSave.Location = new System.Drawing.Point(239, 104);
 			this.buttonSave.Name = "buttonSave";
 			this.buttonSave.Size = new System.Drawing.Size(75, 23);
