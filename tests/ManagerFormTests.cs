@@ -131,7 +131,7 @@ namespace Rentano.Utils.Tests
         [Fact]
         public void BrowserMenuFillsHostAndPortFromTheProfile()
         {
-            _folders.WriteConfig("Opera/Opera/profile/opera6.ini", "[Proxy]\r\nUse HTTP=1\r\nHTTP server=http://op.local:8000\r\n");
+            _folders.WriteConfig("Opera/Opera/profile/opera6.ini", "[Proxy]\r\nUse HTTP=1\r\nHTTP server=op.local:8000\r\n");
 
             using (var form = new ManagerForm())
             {

@@ -133,6 +133,9 @@ namespace Rentano.Utils.Tests
 
             _folders.WriteConfig(ini, "[Proxy]\r\nUse HTTP=1\r\nHTTP server=127.0.0.1:8001\r\n");
             Assert.Equal(new Uri("http://127.0.0.1:8001"), ProxySettings.GetOperaProxyUri());
+
+            _folders.WriteConfig(ini, "[Proxy]\r\nUse HTTP=1\r\nHTTP server=op.local:8002\r\n");
+            Assert.Equal(new Uri("http://op.local:8002"), ProxySettings.GetOperaProxyUri());
         }
     }
 }

@@ -259,7 +259,7 @@ namespace Rentano.Utils.ProxyManager
 
             Uri ret;
 
-            if (!Uri.TryCreate(IniFile.IniReadValue(opera6Ini, "Proxy", "HTTP server"), UriKind.Absolute, out ret))
+            if (!Uri.TryCreate(IniFile.IniReadValue(opera6Ini, "Proxy", "HTTP server"), UriKind.Absolute, out ret) || string.IsNullOrEmpty(ret.Host))
             {
                 if (!Uri.TryCreate("http://" + IniFile.IniReadValue(opera6Ini, "Proxy", "HTTP server"), UriKind.Absolute, out ret))
                 {
