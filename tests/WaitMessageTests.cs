@@ -29,6 +29,8 @@ namespace Rentano.Utils.Tests
                 Assert.True(animated);
                 Assert.False(dialog.Controls["gradientProgressBar"].Enabled);
                 Assert.Equal("krok 2", dialog.Controls["progressMessage"].Text);
+                var progress = (Label)dialog.Controls["progressMessage"];
+                Assert.True(progress.PreferredHeight <= progress.Height);
             }
         }
 

@@ -148,7 +148,7 @@ namespace Rentano.Utils.WaitMessage
             this.progressMessage.BackColor = System.Drawing.Color.Transparent;
             this.progressMessage.Location = new System.Drawing.Point(72, 44);
             this.progressMessage.Name = "progressMessage";
-            this.progressMessage.Size = new System.Drawing.Size(194, 13);
+            this.progressMessage.Size = new System.Drawing.Size(194, 17);
             this.progressMessage.TabIndex = 4;
             this.progressMessage.Text = "Przetwarzanie danych";
             this.progressMessage.UseWaitCursor = true;
