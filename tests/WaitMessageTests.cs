@@ -28,8 +28,8 @@ namespace Rentano.Utils.Tests
                 Assert.Null(dialog.LastException);
                 Assert.True(animated);
                 Assert.False(dialog.Controls["gradientProgressBar"].Enabled);
-                Assert.Equal("krok 2", dialog.Controls["progressMessage"].Text);
                 var progress = (Label)dialog.Controls["progressMessage"];
+                Assert.Equal("krok 2", progress.Text);
                 Assert.True(progress.PreferredHeight <= progress.Height);
             }
         }
