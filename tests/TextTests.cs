@@ -36,6 +36,16 @@ namespace Rentano.Utils.Tests
                 byte[] data = Data.Take(length).ToArray();
                 Assert.Equal(Convert.ToBase64String(data), Encode(data, s => new Base64Stream(s, false)));
             }
+
+            // A writer may flush in the middle while one byte of a packet waits.
+            var ms = new MemoryStream();
+            using (var stream = new Base64Stream(ms, false))
+            {
+                stream.Write(Data, 0, 4);
+                stream.Flush();
+                stream.Write(Data, 4, 6);
+            }
+            Assert.Equal(Convert.ToBase64String(Data, 0, 10), Encoding.ASCII.GetString(ms.ToArray()));
         }
 
         [Fact]

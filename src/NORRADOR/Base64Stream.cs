@@ -101,8 +101,10 @@ namespace NORRADOR
 		{
 			if(!this.bDisposed)
 			{
-				// Flush must run before the wrapped stream is closed, or the last partial packet
-				// and its padding are lost.
+				// The last partial packet and its padding are written only here, before the wrapped
+				// stream is closed.
+				if(this.status == ReadWrite.Write)
+					this.FlushEncodedBytes();
 				this.Flush();
 				this.wrappedStream.Close();
 				this.wrappedStream = null;
@@ -149,11 +151,9 @@ namespace NORRADOR
 
 		/// <summary>
 		/// Length of the stream, e.g. the amount of data written.
-		/// HOWEVER, the value will only just be correct. For correct
-		/// size, do as follows:
-		/// 
-		/// stream.Flush();
-		/// long correctLength = stream.Length;
+		/// HOWEVER, the value will only just be correct: when writing it is
+		/// reckoned from the base64 text in the wrapped stream, which gets
+		/// the last partial packet only on Close.
 		/// </summary>
 		public override long Length 
 		{
@@ -214,8 +214,8 @@ namespace NORRADOR
 			switch(this.status)
 			{
 				case ReadWrite.Write:
-					this.FlushEncodedBytes();
-					this.numItemsInDecodedBuffer = REFRESH_BUFFER;
+					// A partial packet waits for Close: padding written now would misalign the bytes
+					// written after it.
 					break;
 				case ReadWrite.Read:
 					// Moves the wrapped stream back by the bytes of the current packet not yet

@@ -31,8 +31,8 @@ namespace Rentano.Utils.Text
                 using (Base64Stream bs = new Base64Stream(ms, false))
                 {
                     bf.Serialize(bs, obj);
-                    ret = Encoding.ASCII.GetString(ms.ToArray());
                 }
+                ret = Encoding.ASCII.GetString(ms.ToArray());
             }
             return ret;
         }
