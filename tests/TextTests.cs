@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using NORRADOR;
 using Rentano.Utils.Text;
@@ -46,6 +47,24 @@ namespace Rentano.Utils.Tests
                 stream.Write(Data, 4, 6);
             }
             Assert.Equal(Convert.ToBase64String(Data, 0, 10), Encoding.ASCII.GetString(ms.ToArray()));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void WriteWithoutClosing(Stream wrapped)
+        {
+            new Base64Stream(wrapped, false).WriteByte(1);
+        }
+
+        [Fact]
+        public void FinalizerLeavesTheWrappedStreamAlone()
+        {
+            var wrapped = new MemoryStream();
+            WriteWithoutClosing(wrapped);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
+            Assert.True(wrapped.CanWrite);
+            Assert.Equal(0, wrapped.Length);
         }
 
         [Fact]

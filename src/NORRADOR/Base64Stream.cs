@@ -92,9 +92,9 @@ namespace NORRADOR
 		}
 		~Base64Stream()
 		{
-			// The finalizer flushes and closes the wrapped stream, which may already have been
-			// finalized itself.
-			this.Close();
+			// The wrapped stream may already have been finalized itself, so it is neither flushed
+			// nor closed here.
+			this.bDisposed = true;
 		}
 
 		void IDisposable.Dispose()
