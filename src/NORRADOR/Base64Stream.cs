@@ -170,7 +170,7 @@ namespace NORRADOR
 							return this.bytesReadWritten;
 					case ReadWrite.Write:
 						if(this.bytesReadWritten == 0)
-							return (this.wrappedStream.Length * 4) / 3;
+							return (this.wrappedStream.Length * 3) / 4;
 						else
 							return this.bytesReadWritten;
 					default:
@@ -429,16 +429,16 @@ namespace NORRADOR
 						encodedArray[j+i] = (byte)'=';
 				}
 				// When the packet reaches or passes the line limit, CRLF is inserted at the exact
-				// limit and the count restarts at zero.
+				// limit and the count restarts with the characters after it.
 				if (this.lineLength > 0 &&  ( this.curCharCount + encodedArray.Length ) >=  this.lineLength)
 				{
 					byte[] tmp = new byte[encodedArray.Length + 2];
-					// length added after line, e.g. wasn't counted on this one.
+					// length added after line, e.g. counted on the next one.
 					int next = this.lineLength-this.curCharCount; 
 					Array.Copy(encodedArray, 0, tmp, 0, next);
 					Array.Copy(this.crlf, 0, tmp, next, this.crlf.Length);
 					Array.Copy(encodedArray, next, tmp, next + this.crlf.Length, encodedArray.Length - next);
-					this.curCharCount = 0;
+					this.curCharCount = encodedArray.Length - next;
 					encodedArray = tmp;
 				}
 				else
