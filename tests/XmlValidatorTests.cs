@@ -49,6 +49,15 @@ namespace Rentano.Utils.Tests
         }
 
         [Fact]
+        public void ScriptLinkIsDroppedWithAMessage()
+        {
+            var validator = Check("<a href=\"javascript:void(0)\">x</a>", Tag("a", new[] { "href" }));
+
+            Assert.Equal("<a rel=\"external\">x</a>", validator.OutputText);
+            Assert.Equal(new[] { "[1] bez atrybutu href w a" }, validator.RawMessages);
+        }
+
+        [Fact]
         public void TagWithoutRequiredAttributeIsDroppedWithAWarning()
         {
             var validator = Check("<img src=\"s\" /><img alt=\"a\" />", Tag("img", null, new[] { "src" }));

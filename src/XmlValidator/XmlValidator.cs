@@ -129,7 +129,7 @@ namespace Rentano.Utils.XmlValidator
                     bool relInAttributes = false;
                     foreach (XmlAttribute attribute in inputNode.Attributes)
                     {
-                        if (IsValidAttribute(attribute.Name, inputNode.Name))
+                        if (IsValidAttribute(attribute.Name, inputNode.Name) && !IsScriptUri(attribute.Value))
                         {
                             XmlAttribute outputAttribute = xml.CreateAttribute(attribute.Name.ToLowerInvariant());
                             outputAttribute.Value = attribute.Value;
@@ -360,6 +360,14 @@ namespace Rentano.Utils.XmlValidator
                 }
             }
             return false;
+        }
+
+        private static bool IsScriptUri(string value)
+        {
+            // Browsers skip leading spaces and control characters, and tabs and line breaks anywhere in a URI.
+            string uri = new string(value.Where(c => !Char.IsWhiteSpace(c) && !Char.IsControl(c)).ToArray());
+            return uri.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase) ||
+                   uri.StartsWith("vbscript:", StringComparison.OrdinalIgnoreCase);
         }
 
         private bool IsRequiredAttribute(string name, string tagName)
