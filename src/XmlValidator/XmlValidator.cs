@@ -117,7 +117,11 @@ namespace Rentano.Utils.XmlValidator
             {
                 outputParentNode.AppendChild(xml.ImportNode(inputNode, false));
             }
-            else if (inputNode.NodeType == XmlNodeType.Whitespace)
+            else if (inputNode.NodeType == XmlNodeType.CDATA)
+            {
+                outputParentNode.AppendChild(xml.CreateTextNode(inputNode.Value));
+            }
+            else if (inputNode.NodeType == XmlNodeType.Whitespace || inputNode.NodeType == XmlNodeType.SignificantWhitespace)
             {
                 outputParentNode.AppendChild(xml.ImportNode(inputNode, false));
             }
@@ -134,6 +138,10 @@ namespace Rentano.Utils.XmlValidator
                             XmlAttribute outputAttribute = xml.CreateAttribute(attribute.Name.ToLowerInvariant());
                             outputAttribute.Value = attribute.Value;
                             outputNode.Attributes.Append(outputAttribute);
+                            if (outputAttribute.Name == "rel")
+                            {
+                                relInAttributes = true;
+                            }
                         }
                         else
                         {
