@@ -48,6 +48,8 @@ namespace Rentano.Utils.Helpers {
 		/// </summary>
 		public CustomMessageBox() {
 			KeyUp += CustomMessageBox_KeyUp;
+			// The form sees the keys first, also when the text box or the checkbox has the focus.
+			KeyPreview = true;
 
 			InitializeComponent();
 		}
