@@ -336,6 +336,7 @@ namespace Rentano.Utils.ProxyManager
 			// 
 			// textBoxPassword
 			// 
+			this.textBoxPassword.Enabled = false;
 			this.textBoxPassword.Location = new System.Drawing.Point(94, 49);
 			this.textBoxPassword.Name = "textBoxPassword";
 			this.textBoxPassword.Size = new System.Drawing.Size(100, 20);
