@@ -15,7 +15,9 @@ namespace Rentano.Utils.Helpers {
 			byte[] bytes = new byte[4];
 
 			// GetNonZeroBytes makes each byte between 1 and 255.
-			RandomNumberGenerator.Create().GetNonZeroBytes(bytes);
+			using (RandomNumberGenerator generator = RandomNumberGenerator.Create()) {
+				generator.GetNonZeroBytes(bytes);
+			}
 
 			int result = 0;
 
