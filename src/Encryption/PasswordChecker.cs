@@ -122,6 +122,10 @@ namespace Rentano.Utils.Encryption {
         /// znaków w wersji małej wielkiej oraz cyfr
         /// </summary>
         public static string Generate(int passwordLength) {
+            // Hasło musi zmieścić małą i wielką literę, cyfrę oraz znak specjalny.
+            if (passwordLength < 4) {
+                throw new ArgumentOutOfRangeException("passwordLength");
+            }
             PasswordChecker checker = new PasswordChecker();
             string rawPassword;
             do {
