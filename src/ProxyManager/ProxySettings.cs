@@ -198,7 +198,7 @@ namespace Rentano.Utils.ProxyManager
             if (!String.IsNullOrEmpty(user))
             {
                 IniFile.IniWriteValue(ProxySettings.configFilePath, ProxySettings.sectionName, "user", user);
-                IniFile.IniWriteValue(ProxySettings.configFilePath, ProxySettings.sectionName, "pass", Convert.ToBase64String(new ASCIIEncoding().GetBytes(pass)));
+                IniFile.IniWriteValue(ProxySettings.configFilePath, ProxySettings.sectionName, "pass", Convert.ToBase64String(new UTF8Encoding().GetBytes(pass ?? string.Empty)));
             }
             else
             {
@@ -221,7 +221,7 @@ namespace Rentano.Utils.ProxyManager
         public static ICredentials GetCredentials()
         {
             string user = IniFile.IniReadValue(ProxySettings.configFilePath, ProxySettings.sectionName, "user");
-            string pass = new ASCIIEncoding().GetString(Convert.FromBase64String(IniFile.IniReadValue(ProxySettings.configFilePath, ProxySettings.sectionName, "pass")));
+            string pass = new UTF8Encoding().GetString(Convert.FromBase64String(IniFile.IniReadValue(ProxySettings.configFilePath, ProxySettings.sectionName, "pass")));
 
             if (!string.IsNullOrEmpty(user))
             {
