@@ -434,7 +434,7 @@ namespace NORRADOR
 				{
 					byte[] tmp = new byte[encodedArray.Length + 2];
 					// length added after line, e.g. counted on the next one.
-					int next = this.lineLength-this.curCharCount; 
+					int next = Math.Max(0, this.lineLength-this.curCharCount); 
 					Array.Copy(encodedArray, 0, tmp, 0, next);
 					Array.Copy(this.crlf, 0, tmp, next, this.crlf.Length);
 					Array.Copy(encodedArray, next, tmp, next + this.crlf.Length, encodedArray.Length - next);
