@@ -17,10 +17,6 @@ namespace Rentano.Utils.Helpers {
 		/// </summary>
 		private const int ButtonSpace = 8;
 
-		private const int ScClose = 0xF060;
-		private const int MfEnabled = 0;
-		private const int MfGrayed = 1;
-
 		/// <summary>
 		/// The panel mirrors this list only after RefreshButtons, so the list is what decides which
 		/// buttons exist.
@@ -350,7 +346,7 @@ namespace Rentano.Utils.Helpers {
 		/// <param name="enable">DIsables if false.</param>
 		protected void EnableCloseButton(bool enable) {
 			// Reading Handle creates the window if it does not exist yet.
-			HelpersNativeMethods.EnableMenuItem(HelpersNativeMethods.GetSystemMenu(Handle, false), ScClose, enable ? MfEnabled : MfGrayed);
+			HelpersNativeMethods.EnableMenuItem(HelpersNativeMethods.GetSystemMenu(Handle, false), HelpersNativeMethods.SC_CLOSE, enable ? HelpersNativeMethods.MF_ENABLED : HelpersNativeMethods.MF_GRAYED);
 		}
 
 

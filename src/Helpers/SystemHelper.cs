@@ -29,7 +29,7 @@ namespace Rentano.Utils.Helpers
                 // FlatStyle.System must be set before the message so the button is drawn by the
                 // native control.
                 button.FlatStyle = FlatStyle.System;
-                HelpersNativeMethods.SendMessage(button.Handle, 0x1600 + 0xC, 0, 0xFFFFFFFF);
+                HelpersNativeMethods.SendMessage(button.Handle, HelpersNativeMethods.BCM_SETSHIELD, 0, 0xFFFFFFFF);
             }
         }
 
