@@ -43,7 +43,7 @@ namespace NORRADOR
 		private int bytesReadWritten = 0;
 		private int curCharCount = 0;
     
-		private byte[] crlf = new byte[] {(byte)(byte)0x0D, (byte)0x0A};
+		private byte[] crlf = new byte[] {(byte)0x0D, (byte)0x0A};
 		private byte[] encodedBuffer = new byte[CHAR_PACKET_SIZE];
 		private byte[] decodedBuffer = new byte[BYTE_PACKET_SIZE];
 
@@ -165,12 +165,12 @@ namespace NORRADOR
 						// Until bytes have been counted this is only an estimate from the ratio of
 						// 4 chars to 3 bytes, e.g. 400 encoded bytes give 300.
 						if(this.bytesReadWritten == 0)
-							return (this.wrappedStream.Length * 3) / 4;
+							return (this.wrappedStream.Length * BYTE_PACKET_SIZE) / CHAR_PACKET_SIZE;
 						else
 							return this.bytesReadWritten;
 					case ReadWrite.Write:
 						if(this.bytesReadWritten == 0)
-							return (this.wrappedStream.Length * 3) / 4;
+							return (this.wrappedStream.Length * BYTE_PACKET_SIZE) / CHAR_PACKET_SIZE;
 						else
 							return this.bytesReadWritten;
 					default:
@@ -432,7 +432,7 @@ namespace NORRADOR
 				// limit and the count restarts with the characters after it.
 				if (this.lineLength > 0 &&  ( this.curCharCount + encodedArray.Length ) >=  this.lineLength)
 				{
-					byte[] tmp = new byte[encodedArray.Length + 2];
+					byte[] tmp = new byte[encodedArray.Length + this.crlf.Length];
 					// length added after line, e.g. counted on the next one.
 					int next = Math.Max(0, this.lineLength-this.curCharCount); 
 					Array.Copy(encodedArray, 0, tmp, 0, next);
