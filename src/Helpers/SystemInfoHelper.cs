@@ -14,7 +14,7 @@ namespace Rentano.Utils.Helpers
 
         public virtual int GetNumberOfLoggedInteractiveUsers()
         {
-            int inetractiveUsers = 0;
+            int interactiveUsers = 0;
             string[] subKeys = Registry.Users.GetSubKeyNames();
             // Without administrator rights the result is always 1.
             if (!IsCurrentUserAdministrator())
@@ -40,7 +40,7 @@ namespace Rentano.Utils.Helpers
                             try
                             {
                                 if (environmentVariables.ValueCount > 0) // any values set in HKU\SID\Volatile Environment\ may indicate that user is logged in interactively
-                                    inetractiveUsers++;
+                                    interactiveUsers++;
                                 
                             }
                             finally
@@ -57,7 +57,7 @@ namespace Rentano.Utils.Helpers
                 }
             }
 
-            return inetractiveUsers;
+            return interactiveUsers;
         }
 
         // to check if Windows Vista or higher (since Server 2008)

@@ -336,10 +336,10 @@ namespace Rentano.Utils.XmlValidator
 
         private bool IsValidTag(string name)
         {
-            string uppernMame = name.ToUpperInvariant();
+            string nameUppered = name.ToUpperInvariant();
             foreach (var tag in AllowedTags)
             {
-                if (tag.Name.ToUpperInvariant() == uppernMame)
+                if (tag.Name.ToUpperInvariant() == nameUppered)
                 {
                     return true;
                 }
