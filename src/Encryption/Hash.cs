@@ -16,8 +16,7 @@ namespace Rentano.Utils.Encryption {
         /// </summary>
         public static string CreatePasswordHash(string pwd, string salt, IEncoder encoder) {
             string saltAndPwd = pwd + salt;
-            string hashedPwd = SHA1Hash(saltAndPwd, encoder);
-            return hashedPwd;
+            return SHA1Hash(saltAndPwd, encoder);
         }
 
         /// <summary>
