@@ -162,13 +162,9 @@ namespace NORRADOR
 				switch(this.status)
 				{
 					case ReadWrite.Read:
+					case ReadWrite.Write:
 						// Until bytes have been counted this is only an estimate from the ratio of
 						// 4 chars to 3 bytes, e.g. 400 encoded bytes give 300.
-						if(this.bytesReadWritten == 0)
-							return (this.wrappedStream.Length * BYTE_PACKET_SIZE) / CHAR_PACKET_SIZE;
-						else
-							return this.bytesReadWritten;
-					case ReadWrite.Write:
 						if(this.bytesReadWritten == 0)
 							return (this.wrappedStream.Length * BYTE_PACKET_SIZE) / CHAR_PACKET_SIZE;
 						else
